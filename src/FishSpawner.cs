@@ -119,9 +119,7 @@ public class FishSpawner : MonoBehaviour
         {
             float dist = Vector3.Distance(pos, zoneList[i].transform.position);
 
-            // Distances at or below the minimum are skipped, so a too-close fish never counts as
-            // the closest.
-            if (dist < minDist && dist > _minDistanceBetweenFishes)
+            if (dist < minDist)
             {
                 minDist = dist;
             }

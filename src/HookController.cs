@@ -132,8 +132,7 @@ public class HookController : MonoBehaviour
 
             fightMeterUI.localPosition = new Vector3(fightMeterUI.localPosition.x, goalY, fightMeterUI.localPosition.z);
 
-            // The fish is lost once the smoothed bar leaves [minY, maxY]; _fighting is not cleared
-            // here, so StopFight must be called separately.
+            // The fish is lost once the smoothed bar leaves [minY, maxY]; losing it ends the fight.
             if (goalY > maxY || goalY < minY)
             {
                 LoseFish();
@@ -316,8 +315,8 @@ public class HookController : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike CatchFish this neither resets the hook nor plays feedback; fishCaught must still be
-    /// set.
+    /// Unlike CatchFish this neither resets the hook nor plays feedback, but it ends the fight;
+    /// fishCaught must still be set.
     /// </summary>
     public void LoseFish()
     {
@@ -330,6 +329,9 @@ public class HookController : MonoBehaviour
         fishCaught = null;
 
         _fishOnHook = false;
+
+        StopFight();
+        SetDrag(_underwaterDrag);
     }
 
     public void ResetHook()
