@@ -28,17 +28,17 @@ public static class Program
         var clock = Stopwatch.StartNew();
         for (long frame = 0, lastPrint = 0; !Engine.QuitRequested; frame++)
         {
-            if (Engine.Scene != shownScene)
-            {
-                shownScene = Engine.Scene;
-                Console.WriteLine($"== {shownScene} ==  keys: " + string.Join(", ", Scenes.Keys.Select(k => $"{(k.Key == ' ' ? "Space" : k.Key.ToString().ToUpper())} {k.Value.what}")));
-            }
             while (keys.TryDequeue(out var key))
                 if (Scenes.Keys.TryGetValue(key, out var action)) action.call();
 
             Engine.Frame(FrameTime);
 
-            if (Engine.Scene == "Game")
+            if (Engine.Scene != shownScene)
+            {
+                shownScene = Engine.Scene;
+                Console.WriteLine($"== {shownScene} ==  keys: " + string.Join(", ", Scenes.Keys.Select(k => $"{(k.Key == ' ' ? "Space" : k.Key.ToString().ToUpper())} {k.Value.what}")));
+            }
+            else if (Engine.Scene == "Game")
             {
                 var (line, busy) = Screen(Scenes.Game);
                 if (line != shownLine && frame - lastPrint >= (busy ? 6 : 30))
