@@ -13,18 +13,19 @@ namespace UnityEngine
         public Vector2 velocity;
         public float drag;
         public float gravityScale = 1;
-        public float mass = 1;
         Vector2 _force;
 
+        /// <summary>A body of mass 1: an impulse changes the velocity at once, a force over the
+        /// next step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            if (mode == ForceMode2D.Impulse) velocity += force;
             else _force += force;
         }
 
         internal void Step(float dt)
         {
-            velocity += (Physics2D.gravity * gravityScale + _force / mass) * dt;
+            velocity += (Physics2D.gravity * gravityScale + _force) * dt;
             velocity *= 1 / (1 + drag * dt);
             _force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);

@@ -70,12 +70,16 @@ public class GameTests
         return fish;
     }
 
-    /// <summary>A fish of the zones on the hook: the one it caught, or one brought to it.</summary>
-    static Fish Hooked(GameScene s)
+    /// <summary>A match with a fish of the zones on the cast hook: the one it caught, or one
+    /// brought to it.</summary>
+    static (GameScene, Fish) HookAFish()
     {
+        var s = StartGame();
+        Run(0.1f);
+        Cast(s);
         if (s.Hook.fishCaught == null) ActiveFish().First().transform.position = s.Hook.transform.position;
         Run(0.1f);
-        return s.Hook.fishCaught.GetComponent<Fish>();
+        return (s, s.Hook.fishCaught.GetComponent<Fish>());
     }
 
     [Fact]
@@ -207,10 +211,7 @@ public class GameTests
     [Fact]
     public void AHookedFishFightsAndIsLostWhenTheMeterLeavesItsRange()
     {
-        var s = StartGame();
-        Run(0.1f);
-        Cast(s);
-        var fish = Hooked(s);
+        var (s, fish) = HookAFish();
         Assert.True(s.Hook.fightUI.activeSelf);
         Assert.Equal(s.Hook.transform.GetChild(0).GetChild(1).position.ToString(), fish.transform.position.ToString());
         float meter = s.Hook.fightMeter;
@@ -235,10 +236,7 @@ public class GameTests
     [Fact]
     public void AFishBroughtToTheFisherScoresAndFreesItsPlace()
     {
-        var s = StartGame();
-        Run(0.1f);
-        Cast(s);
-        var fish = Hooked(s);
+        var (s, fish) = HookAFish();
         fish.TempTag = "normal";
         Assert.True(ReelIn(s));
         Assert.Equal("Score: " + fish.Score, s.Score.text);
