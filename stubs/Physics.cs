@@ -63,7 +63,7 @@ namespace UnityEngine
         public static Vector2 gravity = new Vector2(0, -9.81f);
         internal static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static Collider2D[] Colliders() => Engine.Active().SelectMany(go => go._components.OfType<Collider2D>()).ToArray();
+        static Collider2D[] Colliders(GameObject[] active) => active.SelectMany(go => go._components.OfType<Collider2D>()).ToArray();
 
         static bool Overlap(Bounds a, Bounds b) =>
             a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
@@ -72,10 +72,11 @@ namespace UnityEngine
         /// overlap.</summary>
         internal static void Step(float dt)
         {
-            foreach (var go in Engine.Active())
+            var active = Engine.Active();
+            foreach (var go in active)
                 go.GetComponent<Rigidbody2D>()?.Step(dt);
 
-            var colliders = Colliders();
+            var colliders = Colliders(active);
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
@@ -98,7 +99,7 @@ namespace UnityEngine
             var hit = new RaycastHit2D();
             direction = direction.normalized;
             float nearest = distance;
-            foreach (var c in Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            foreach (var c in Colliders(Engine.Active()).Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
             {
                 // Slab test: the ray's entry and exit along each axis.
                 var b = c.bounds;
