@@ -16,8 +16,6 @@ public class InputManager : MonoBehaviour
 
     private void OnEnable()
     {
-        // Callbacks are added on every enable but never removed on disable, so re-enabling adds
-        // another subscription.
         _hookControls.Keyboard.Enable(); // Set input
 
         // Asignar controles
@@ -32,5 +30,6 @@ public class InputManager : MonoBehaviour
     private void OnDisable()
     {
         _hookControls.Keyboard.Disable();
+        _hookControls.Keyboard.Pull.started -= _hookController.OnPullInput;
     }
 }
