@@ -263,7 +263,7 @@ public class HookController : MonoBehaviour
     void FollowRodHead()
     {
         // Distancia hasta la cola del gancho
-        Vector3 offset = (_hookTailPoint.position - transform.position);
+        Vector3 offset = _hookTailPoint.position - transform.position;
 
         // Moverse respecto al punto de lanzamiento con el offset entre el gancho y su cola como referencia
         transform.position = _launchPoint.position - offset;
@@ -275,7 +275,7 @@ public class HookController : MonoBehaviour
     void PullHook()
     {
         // Direccion a la que tirar del gancho
-        Vector2 direction = (Vector2)(_fisherPoint.position - transform.position);
+        Vector2 direction = _fisherPoint.position - transform.position;
 
         // Fuerza a la que tira el gancho
         Vector2 force = direction.normalized * _pullForce;
@@ -353,7 +353,7 @@ public class HookController : MonoBehaviour
         SetDrag(_airDrag);
 
         // Ajustar posición al resetear
-        Vector2 offset = (transform.position - _hookTailPoint.position);
+        Vector2 offset = transform.position - _hookTailPoint.position;
         // Places the hook so its tail point sits on the launch point, matching FollowRodHead.
         transform.position = _launchPoint.position + (Vector3)offset;
 
