@@ -70,9 +70,7 @@ public class FishSpawner : MonoBehaviour
 
     private void SpawnFishOnZone(List<GameObject> zoneList, Collider2D zoneCollider, string[] fishChanceByZone, string[] tempChanceByZone, string zoneTag)
     {
-        Vector3 spawnPos;
-
-        spawnPos = GetRandomPosition(zoneCollider);
+        Vector3 spawnPos = GetRandomPosition(zoneCollider);
         float minDist = GetClosestDistanceToAnyFish(spawnPos, zoneList);
 
         if (zoneList.Count != 0)
