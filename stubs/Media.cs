@@ -87,11 +87,6 @@ namespace UnityEngine.UI
     }
 }
 
-namespace UnityEngine.UIElements
-{
-    internal class VisualElement { }
-}
-
 namespace TMPro
 {
     public class TMP_Text : UnityEngine.Behaviour
