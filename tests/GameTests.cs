@@ -7,8 +7,8 @@ using UnityEngine.InputSystem;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job played through the scenes that the start builds: frames stepped by the stand-in, the
-/// space key pressed through its Input System.
+/// What the game does, played through the scenes that the start builds: frames stepped by the
+/// stand-in, the space key pressed through its Input System.
 /// </summary>
 public class GameTests
 {
